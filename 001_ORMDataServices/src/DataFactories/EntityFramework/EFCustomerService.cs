@@ -3,7 +3,7 @@ using ORMUtilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 
 namespace ORMDataServices.DataFactories.EntityFramework

@@ -5,7 +5,7 @@ using ORMDataServices.DataServices;
 using ORMDataModel;
 using ORMUtilities;
 using System.Linq.Expressions;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 
 namespace ORMDataServices.DataFactories.LinqToSQL
 {

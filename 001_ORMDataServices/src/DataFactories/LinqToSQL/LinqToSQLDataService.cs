@@ -2,7 +2,6 @@ using ORMDataModel;
 using System.Data.Entity;
 using System.Linq.Expressions;
 using ORMUtilities;
-using ORMDataModel.BusinessAccess;
 using ORMDataServices.DataServices;
 
 namespace ORMDataServices.DataFactories.LinqToSQL

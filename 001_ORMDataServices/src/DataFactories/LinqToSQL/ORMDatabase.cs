@@ -13,7 +13,7 @@ namespace ORMDataServices.DataFactories.LinqToSQL
         public DbSet<Customer> Customers { get; set; }
         public DbSet<TransactionLog> Transactions { get; set; }
 
-        protected override void OnModelCreating(System.Data.Entity.ModelConfiguration.ModelBuilder modelBuilder)
+        protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
             base.OnModelCreating(modelBuilder);
 
