@@ -76,7 +76,7 @@ namespace ORMDataServices.DataFactories.LinqToSQL
             // Count
             totalCustomers = tmplist.Count;
 
-            _performanceLogging.EndLogging("EFCustomerService.GetCustomers");
+            _performanceLogging.EndLogging("LinqToSqlCustomerService.GetCustomers");
             return customers;
         }
 

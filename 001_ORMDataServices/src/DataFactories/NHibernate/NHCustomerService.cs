@@ -40,7 +40,7 @@ namespace ORMDataServices.DataFactories.NHibernate
             // LockMode.Upgrade reads the row with a database update lock held until the
             // transaction ends, so it only takes effect inside BeginTransaction.
             Customer customer = Session.Get<Customer>(customerID, LockMode.Upgrade);
-            _performanceLogging.EndLogging("NHCustomerService.GetCustomerInformation");
+            _performanceLogging.EndLogging("NHCustomerService.GetCustomerInformationWithLock");
 
             return customer;
         }
@@ -124,7 +124,7 @@ namespace ORMDataServices.DataFactories.NHibernate
             List<Customer> customers = (List<Customer>)criteria.List<Customer>();
 
             CloseSession();            
-            _performanceLogging.EndLogging("NHCustomerService.GetCustomerInformation");
+            _performanceLogging.EndLogging("NHCustomerService.ValidateCustomerCode1");
 
             return customers;
         }
@@ -139,7 +139,7 @@ namespace ORMDataServices.DataFactories.NHibernate
             List<Customer> customers = (List<Customer>)criteria.List<Customer>();
 
             CloseSession();
-            _performanceLogging.EndLogging("NHCustomerService.GetCustomerInformation");
+            _performanceLogging.EndLogging("NHCustomerService.ValidateCustomerCode2");
 
             return customers;
         }
@@ -149,21 +149,21 @@ namespace ORMDataServices.DataFactories.NHibernate
             _performanceLogging.StartLogging("NHCustomerService.InsertCustomer");
             // The row is written when the transaction started by BeginTransaction is committed.
             Insert(customer);
-            _performanceLogging.EndLogging("NHCustomerService.GetCustomerInformation");
+            _performanceLogging.EndLogging("NHCustomerService.InsertCustomer");
         }
 
         public void InsertTransactionLog(TransactionLog transactionLog)
         {
             _performanceLogging.StartLogging("NHCustomerService.InsertTransactionLog");
             Insert(transactionLog);
-            _performanceLogging.EndLogging("NHCustomerService.GetCustomerInformation");
+            _performanceLogging.EndLogging("NHCustomerService.InsertTransactionLog");
         }
 
         public void UpdateCustomer(Customer customer)
         {
             _performanceLogging.StartLogging("NHCustomerService.UpdateCustomer");
             Update(customer);
-            _performanceLogging.EndLogging("NHCustomerService.GetCustomerInformation");
+            _performanceLogging.EndLogging("NHCustomerService.UpdateCustomer");
             
         }
     }
