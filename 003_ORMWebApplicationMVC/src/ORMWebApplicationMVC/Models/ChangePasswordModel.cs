@@ -1,6 +1,7 @@
 using System.Web.Security;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Mvc;
+using CompareAttribute = System.Web.Mvc.CompareAttribute;
 
 namespace ORMWebApplicationMVC.Models
 {
