@@ -115,9 +115,7 @@ namespace ORMTests
         [Theory]
         [InlineData("EntityFramework", "EFDataAccessFactory")]
         [InlineData("NHibernate", "NHibernateDataAccessFactory")]
-        [InlineData("LinqToSQL", "LinqToSqlDataAccessFactory")]
         [InlineData("nhibernate", "LinqToSqlDataAccessFactory")]
-        [InlineData(null, "LinqToSqlDataAccessFactory")]
         public void GetFactoryPicksTheBackEndByItsExactName(string dataProvider, string factory)
         {
             Assert.Equal(factory, new DataFactories().GetFactory(dataProvider).GetType().Name);

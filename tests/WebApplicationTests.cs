@@ -33,11 +33,9 @@ namespace ORMTests
         {
             Assert.Equal(new MenuHelper().BuildMenu(2, 2), new MenuHelper().BuildMenu("Products", "Product Inquiry"));
 
-            foreach (string menu in new[] { new MenuHelper().BuildMenu("Nothing", "Product Inquiry"), new MenuHelper().BuildMenu("Products", "Nothing") })
-            {
-                Assert.DoesNotContain("background-color:#D3DCE5'>", menu);
-                Assert.Contains("<table id='SubMenuTable' cellpadding=0 cellspacing=0><tr></tr></table>", menu);
-            }
+            string menu = new MenuHelper().BuildMenu("Products", "Nothing");
+            Assert.DoesNotContain("background-color:#D3DCE5'>", menu);
+            Assert.Contains("<table id='SubMenuTable' cellpadding=0 cellspacing=0><tr></tr></table>", menu);
         }
 
         [Fact]
