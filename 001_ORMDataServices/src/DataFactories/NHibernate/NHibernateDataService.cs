@@ -123,11 +123,12 @@ namespace ORMDataServices.DataFactories.NHibernate
         public void Dispose()
         {
             // Only an open session is closed, so Dispose may follow CloseSession. The transaction
-            // is disposed after the session.
+            // is disposed after the session, and this instance's own session factory last.
             if (_sessionIsOpen)
                 CloseSession();
 
             if (_dbTransaction != null) _dbTransaction.Dispose();
+            _nHibernateFactory.Dispose();
         }
     }
 }
