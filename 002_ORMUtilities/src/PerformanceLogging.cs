@@ -66,7 +66,7 @@ namespace ORMUtilities
 
         public void EndLogging(string methodName, string parameters)
         {
-            long tickDiff;
+            long startTick;
 
             if (!_logResponseTimeYesNo)
                 return;
@@ -76,7 +76,7 @@ namespace ORMUtilities
 
             if (_responseTimeHash.Contains(methodName))
             {
-                tickDiff = Convert.ToInt64(_responseTimeHash[methodName]);
+                startTick = Convert.ToInt64(_responseTimeHash[methodName]);
                 // Each start is consumed once, so a second EndLogging for the same name does
                 // nothing.
                 _responseTimeHash.Remove(methodName);
@@ -86,7 +86,7 @@ namespace ORMUtilities
 
             long endTick = System.Environment.TickCount;
             // TickCount is in milliseconds, so a start of 1000 and an end of 1450 give 450.
-            long diffTick = endTick - tickDiff;
+            long diffTick = endTick - startTick;
 
 
             // The comparison is strict: with a cutoff of 500, a 500 ms call is not logged.

@@ -58,21 +58,21 @@ namespace ORMDataServices.DataFactories.EntityFramework
             // Every matching row is loaded into memory here, so sorting, paging and the total
             // count run on the client.
             List<Customer> allMatchingCustomers = query.ToList();
-            List<Customer> eventCount;
+            List<Customer> customers;
             if (customerTransaction.SortExpression != null && customerTransaction.SortExpression.Trim().Length > 0)
             {
                 // SortExpression is parsed by Dynamic LINQ as a property name; only an exact
                 // "DESC" reverses the order.
                 if (customerTransaction.SortDirection == "DESC")
-                    eventCount = allMatchingCustomers.AsQueryable().OrderBy(customerTransaction.SortExpression + " DESC").Skip((currentPageNumber - 1) * pageSize).Take(pageSize).ToList();
+                    customers = allMatchingCustomers.AsQueryable().OrderBy(customerTransaction.SortExpression + " DESC").Skip((currentPageNumber - 1) * pageSize).Take(pageSize).ToList();
                 else
-                    eventCount = allMatchingCustomers.AsQueryable().OrderBy(customerTransaction.SortExpression).Skip((currentPageNumber - 1) * pageSize).Take(pageSize).ToList();
+                    customers = allMatchingCustomers.AsQueryable().OrderBy(customerTransaction.SortExpression).Skip((currentPageNumber - 1) * pageSize).Take(pageSize).ToList();
             }
             else
             {
                 // Without a sort expression, CustomerID keeps page order stable. Page 3 of size 20
                 // skips 40 rows and takes 20.
-                eventCount = allMatchingCustomers.AsQueryable().OrderBy(p => p.CustomerID).Skip((currentPageNumber - 1) * pageSize).Take(pageSize).ToList();
+                customers = allMatchingCustomers.AsQueryable().OrderBy(p => p.CustomerID).Skip((currentPageNumber - 1) * pageSize).Take(pageSize).ToList();
 
             }
             // Counted on the unpaged list, so it covers every match, not only the current page.
@@ -80,7 +80,7 @@ namespace ORMDataServices.DataFactories.EntityFramework
 
             _performanceLogging.EndLogging("EFCustomerService.GetCustomers");
 
-            return eventCount;
+            return customers;
         }
 
         public Customer GetCustomerInformation(int? customerID)

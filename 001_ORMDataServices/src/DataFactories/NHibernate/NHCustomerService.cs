@@ -56,28 +56,28 @@ namespace ORMDataServices.DataFactories.NHibernate
             int nPageSize = customerTransaction.PageSize;
             int nPageNumber = customerTransaction.CurrentPageNumber;
             // Page numbers start at 1: page 3 with a page size of 20 skips 40 rows.
-            ICriteria criteria1 = Session.CreateCriteria(typeof (Customer)).SetMaxResults(nPageSize).SetFirstResult((nPageNumber - 1)*nPageSize);
+            ICriteria pageCriteria = Session.CreateCriteria(typeof (Customer)).SetMaxResults(nPageSize).SetFirstResult((nPageNumber - 1)*nPageSize);
             // Gets the same filters but no paging or order, so it counts every match.
-            ICriteria criteria2 = Session.CreateCriteria(typeof(Customer)).SetProjection(Projections.RowCount());
+            ICriteria countCriteria = Session.CreateCriteria(typeof(Customer)).SetProjection(Projections.RowCount());
 
             if (customerCode != null && customerCode.Trim().Length > 0)
             {
                 // Prefix match: "AB" becomes LIKE 'AB%'. Blank or whitespace-only filters are
                 // skipped; other values are used untrimmed.
-                criteria1.Add(Restrictions.Like("CustomerCode", customerCode + "%"));
-                criteria2.Add(Restrictions.Like("CustomerCode", customerCode + "%"));
+                pageCriteria.Add(Restrictions.Like("CustomerCode", customerCode + "%"));
+                countCriteria.Add(Restrictions.Like("CustomerCode", customerCode + "%"));
             }
 
             if (companyName != null && companyName.Trim().Length > 0)
             {
-                criteria1.Add(Restrictions.Like("CompanyName", companyName + "%"));
-                criteria2.Add(Restrictions.Like("CompanyName", companyName + "%"));
+                pageCriteria.Add(Restrictions.Like("CompanyName", companyName + "%"));
+                countCriteria.Add(Restrictions.Like("CompanyName", companyName + "%"));
             }
 
             if (contactName != null && contactName.Trim().Length > 0)
             {
-                criteria1.Add(Restrictions.Like("ContactName", contactName + "%"));
-                criteria2.Add(Restrictions.Like("ContactName", contactName + "%"));
+                pageCriteria.Add(Restrictions.Like("ContactName", contactName + "%"));
+                countCriteria.Add(Restrictions.Like("ContactName", contactName + "%"));
             }
 
             if (customerTransaction.SortExpression != null && customerTransaction.SortExpression.Trim().Length > 0)
@@ -85,16 +85,16 @@ namespace ORMDataServices.DataFactories.NHibernate
                 // Only the exact string "DESC" sorts descending; anything else, including "desc",
                 // sorts ascending. SortExpression must name a mapped property.
                 if (customerTransaction.SortDirection == "DESC")
-                    criteria1.AddOrder(Order.Desc(customerTransaction.SortExpression));
+                    pageCriteria.AddOrder(Order.Desc(customerTransaction.SortExpression));
                 else
-                    criteria1.AddOrder(Order.Asc(customerTransaction.SortExpression));
+                    pageCriteria.AddOrder(Order.Asc(customerTransaction.SortExpression));
             }
 
             // Both queries go in one batch, and results come back in the order added: index 0 is
             // the page, index 1 the count.
-            IList customerList = Session.CreateMultiCriteria().Add(criteria1).Add(criteria2).List();
-            IList resultsList = (IList)customerList[0];
-            IList countIlist = (IList)customerList[1];
+            IList results = Session.CreateMultiCriteria().Add(pageCriteria).Add(countCriteria).List();
+            IList resultsList = (IList)results[0];
+            IList countIlist = (IList)results[1];
             // The RowCount projection yields an int, which is unboxed and then widened to long.
             totalCustomers = (int)countIlist[0];
 
