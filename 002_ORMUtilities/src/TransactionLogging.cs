@@ -21,11 +21,9 @@ namespace ORMUtilities
             Type newType = newObject.GetType();
             // Only public properties of the new object's type are read.
             props = newType.GetProperties();
-            string name;
-           
+
             foreach (PropertyInfo pi in props)
             {
-                name = pi.Name;         
                 if (excludedProperties != null && excludedProperties.Contains(pi.Name))
                     continue;
 
@@ -45,7 +43,7 @@ namespace ORMUtilities
                         var transObj = new TransactionLog();
                         transObj.NewValue = Convert.ToString(newValue);
                         transObj.OldValue = Convert.ToString(oldValue);
-                        transObj.TransactionEntity = name;
+                        transObj.TransactionEntity = pi.Name;
                         changeList.Add(transObj);
                     }
                 }

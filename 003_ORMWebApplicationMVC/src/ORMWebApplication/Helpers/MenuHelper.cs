@@ -149,8 +149,7 @@ namespace ORMWebApplication.Helpers
 
         public string BuildMenu(int selectedMenuItem, int selectedSubMenuItem)
         {
-            string src = BuildHTMLTable(selectedMenuItem, selectedSubMenuItem);
-            return src;
+            return BuildHTMLTable(selectedMenuItem, selectedSubMenuItem);
         }
 
         /// <summary>
@@ -231,9 +230,7 @@ namespace ORMWebApplication.Helpers
             sbHTMLString.Append("</td></tr></table>");
 
 
-            string rtnValue = sbHTMLString.ToString();
-            
-            return rtnValue;
+            return sbHTMLString.ToString();
         }
     }
 
