@@ -17,7 +17,7 @@ namespace ORMDataServices.DataFactory
         }
 
         /// <summary>
-        /// Each read goes through the factory, and the shown factories build a new service on every
+        /// Each read goes through the factory, and the factories build a new service on every
         /// get, so callers should keep one reference per unit of work.
         /// </summary>
         public ICustomerDataService CustomerService

@@ -20,7 +20,7 @@ namespace ORMDataServices.DataServices
         List<Customer> ValidateCustomerCode(string customerCode, int? customerID);
         Customer GetCustomerInformation(int? customerID);
         /// <summary>
-        /// Meant for reads before an update; the shown Entity Framework version does not lock.
+        /// Meant for reads before an update; the Entity Framework version does not lock.
         /// </summary>
         Customer GetCustomerInformationWithLock(int? customerID);
         /// <summary>
